@@ -18,6 +18,10 @@ namespace EFatura
         public static List<string> EarsivSerileri { get; set; }
         public static List<string> EIrsaliyeSerileri { get; set; }
         public static EbelgeConsts EConsts;
+        /// <summary>
+        /// The address that IsConnededNet pings.
+        /// </summary>
+        public static string PingAdresi { get; set; } = "8.8.8.8";
 
         public static bool Start(string connectionString, string KullaniciAdi)
         {
@@ -43,7 +47,7 @@ namespace EFatura
 
         /// <summary>
         /// Reports whether the network is reachable. It first checks that a network interface is
-        /// available, then sends one ping to a public address. Any exception counts as offline.
+        /// available, then sends one ping to PingAdresi, a public address unless set. Any exception counts as offline.
         /// </summary>
         public static bool IsConnededNet()
         {
@@ -54,7 +58,7 @@ namespace EFatura
                     return false;
                 }
                 var ping = new System.Net.NetworkInformation.Ping();
-                var googleip = "8.8.8.8";
+                var googleip = PingAdresi;
                 var result = ping.Send(googleip);
                 return result.Status == System.Net.NetworkInformation.IPStatus.Success;
             }

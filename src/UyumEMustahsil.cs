@@ -31,7 +31,7 @@ namespace EFatura
             try
             {
 
-                _client.Endpoint.Behaviors.Add(new UyumSoftEndpointBehavior());
+                _client.Endpoint.EndpointBehaviors.Add(new UyumSoftEndpointBehavior());
                 _client.ClientCredentials.UserName.UserName = Sabitler.EConsts.KullaniciAdi;
                 _client.ClientCredentials.UserName.Password = Sabitler.EConsts.Sifre;
 

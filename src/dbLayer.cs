@@ -15,7 +15,7 @@ namespace EFatura
 {
   public static   class dbLayer
     {
-      public static DataTable GetDatatable(string commandText)
+      public static DataTable GetDatatable(string commandText, params SqlParameter[] parametreler)
          {
   
              try
@@ -26,6 +26,7 @@ namespace EFatura
                      {
                          // A timeout of zero lets the command wait with no time limit.
                          cmd.CommandTimeout = 0;
+                         cmd.Parameters.AddRange(parametreler);
                          using (SqlDataAdapter adp = new SqlDataAdapter(cmd))
                          {
                              using (DataTable dt = new DataTable())
