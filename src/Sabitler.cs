@@ -47,7 +47,8 @@ namespace EFatura
 
         /// <summary>
         /// Reports whether the network is reachable. It first checks that a network interface is
-        /// available, then sends one ping to PingAdresi, a public address unless set. Any exception counts as offline.
+        /// available, then sends one ping to PingAdresi, a public address unless set. Any exception
+        /// counts as offline.
         /// </summary>
         public static bool IsConnededNet()
         {
