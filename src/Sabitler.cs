@@ -38,11 +38,10 @@ namespace EFatura
 
         private static void SabitleriOku()
         {
-            // All three lists run the same query with FK_EBELGE_TIPI = 1, so they receive the same
-            // series.
+            // FK_EBELGE_TIPI is 1 for e-invoice, 2 for e-archive and 3 for dispatch-note series.
             EfaturaSerileri = dbLayer.FillList("SELECT SERI FROM E_FATURA_SERILERI WHERE FK_EBELGE_TIPI = 1");
-            EarsivSerileri = dbLayer.FillList("SELECT SERI FROM E_FATURA_SERILERI WHERE FK_EBELGE_TIPI = 1");
-            EIrsaliyeSerileri = dbLayer.FillList("SELECT SERI FROM E_FATURA_SERILERI WHERE FK_EBELGE_TIPI = 1");
+            EarsivSerileri = dbLayer.FillList("SELECT SERI FROM E_FATURA_SERILERI WHERE FK_EBELGE_TIPI = 2");
+            EIrsaliyeSerileri = dbLayer.FillList("SELECT SERI FROM E_FATURA_SERILERI WHERE FK_EBELGE_TIPI = 3");
         }
 
         /// <summary>
@@ -58,7 +57,7 @@ namespace EFatura
                 {
                     return false;
                 }
-                var ping = new System.Net.NetworkInformation.Ping();
+                using var ping = new System.Net.NetworkInformation.Ping();
                 var googleip = PingAdresi;
                 var result = ping.Send(googleip);
                 return result.Status == System.Net.NetworkInformation.IPStatus.Success;

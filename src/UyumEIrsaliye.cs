@@ -50,14 +50,16 @@ namespace EFatura
                     if (sendResult.IsSucceded)
                     {
                         // Only the first returned item is used. When it is missing, a fixed
-                        // message takes the place of the ID in Uid.
+                        // message takes the place of the ID in Uid and BelgeNo stays empty.
                         if(sendResult.Value.Length!=0 && sendResult.Value[0]!=null)
+                        {
                         result.Uid = sendResult.Value[0].Id.ToString();
+                        result.BelgeNo = sendResult.Value[0].Number.ToString();
+                        }
                         else
                         {
                             result.Uid = "Kod alınamadı portaldan kontrol ediniz";
                         }
-                        result.BelgeNo = sendResult.Value[0].Number.ToString();
                         // Text values are escaped with SqlMetni. fis is a long, so it goes into
                         // the SQL directly.
                         string fatistek = "UPDATE FIS SET E_FATURA_GIDIS_ZAMANI=GETDATE(),E_FATURA_GIDIS_KODU='" + dbLayer.SqlMetni(result.Uid) + "',BELGENO='" + dbLayer.SqlMetni(result.BelgeNo) + "' WHERE ID=" + fis;
@@ -138,6 +140,8 @@ namespace EFatura
             var result = new ResultEIrsaliyeMukellefimi();
             if (Sabitler.IsConnededNet())
             {
+                // GetInstance sets the behaviour and credentials before the first call opens _client.
+                var irsaliye = GetInstance;
                 if (_client.IsEDespatchUser(vergiNumarasi,"").Value)
                 {
                     result.Sonuc = ResultEIrsaliyeMukellefimi.Status.EVET;

@@ -3,6 +3,7 @@
  * query, a producer receipt and its status, each through the library as its caller uses it.
  */
 using System;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using EFatura;
 using Xunit;
@@ -36,9 +37,14 @@ namespace EFatura.Tests
         [Fact]
         public void EIrsaliyeMuklefimi_KayitliVergiNumarasinaEvetDer()
         {
-            Assert.NotNull(UyumEIrsaliye.GetInstance);
+            // As in a new process: no instance yet and an unopened client, so the query comes first.
+            var tip = typeof(UyumEIrsaliye);
+            var client = tip.GetField("_client", BindingFlags.NonPublic | BindingFlags.Static);
+            client.SetValue(null, Activator.CreateInstance(client.FieldType));
+            tip.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Assert.Equal(ResultEIrsaliyeMukellefimi.Status.EVET, UyumEIrsaliye.EIrsaliyeMuklefimi("2222222222").Sonuc);
             Assert.Equal(ResultEIrsaliyeMukellefimi.Status.HAYIR, UyumEIrsaliye.EIrsaliyeMuklefimi("4444444444").Sonuc);
+            Assert.True(UyumEIrsaliye.GetInstance.Send(1, "").EFatura);
         }
 
         [Fact]

@@ -20,6 +20,8 @@ namespace EFatura.Tests
             Assert.False(Sabitler.EConsts.Arsiv);
             Assert.Equal("test", Sabitler.EConsts.KullaniciAdi);
             Assert.Equal("gizli", Sabitler.EConsts.Sifre);
+            Assert.Equal(new[] { "FAT" }, Sabitler.EfaturaSerileri);
+            Assert.Equal(new[] { "ARS" }, Sabitler.EarsivSerileri);
             Assert.Equal(new[] { "IRS" }, Sabitler.EIrsaliyeSerileri);
         }
 
