@@ -21,15 +21,15 @@ namespace EFatura
         {
            // Each folder path below is this root plus a subfolder, e.g. S_EFATURA_KLASOR becomes
            // "C:\Ebelge\Fatura".
-           var Silinecek = "C:\\Ebelge";
+           var kokKlasor = "C:\\Ebelge";
            S_EFATURA = "EFATURA";
            S_EARSIV = "EARSIV";
            S_EIRSALIYE = "EIRSALIYE";
            S_MUSTAHSIL = "EMUSTAHSIL";
 
-           S_EFATURA_KLASOR = Silinecek + "\\Fatura";
-           S_EARSIV_KLASOR = Silinecek + "\\Arsiv";
-           S_EIRSALIYE_KLASOR = Silinecek + "\\Irsaliye";
+           S_EFATURA_KLASOR = kokKlasor + "\\Fatura";
+           S_EARSIV_KLASOR = kokKlasor + "\\Arsiv";
+           S_EIRSALIYE_KLASOR = kokKlasor + "\\Irsaliye";
            
         }
 

@@ -23,8 +23,8 @@ namespace EFatura
             }
             if (!dbLayer.IsFind("SELECT ID FROM E_FATURA_KABUL_DURUMU WHERE ID="+code))
             {
-                var dl = "INSERT INTO E_FATURA_KABUL_DURUMU(ID,AD) VALUES ("+code+", '"+dbLayer.SqlMetni(aciklama)+"')";
-                Utility.DataLayer.GetInstance.SaveRow(ref dl);
+                var sql = "INSERT INTO E_FATURA_KABUL_DURUMU(ID,AD) VALUES ("+code+", '"+dbLayer.SqlMetni(aciklama)+"')";
+                Utility.DataLayer.GetInstance.SaveRow(ref sql);
             }
         }
 
@@ -39,8 +39,8 @@ namespace EFatura
 
                 // The description is cut to 99 characters, and single quotes are replaced by
                 // spaces rather than doubled, e.g. "can't" is stored as "can t".
-                var dl = "INSERT INTO E_MUSTAHSIL_KABUL_DURUMU(ID,AD) VALUES (" + code + ", '" + (aciklama.Length > 99 ? aciklama.Substring(0, 99) : aciklama).Replace("'", " ") + "')";
-                Utility.DataLayer.GetInstance.SaveRow(ref dl);
+                var sql = "INSERT INTO E_MUSTAHSIL_KABUL_DURUMU(ID,AD) VALUES (" + code + ", '" + (aciklama.Length > 99 ? aciklama.Substring(0, 99) : aciklama).Replace("'", " ") + "')";
+                Utility.DataLayer.GetInstance.SaveRow(ref sql);
             }
         }
 

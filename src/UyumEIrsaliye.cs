@@ -42,8 +42,8 @@ namespace EFatura
                   // The root name and namespace must match the DespatchAdvice root of the XML.
                   // Otherwise Deserialize throws, and the catch returns the exception message with
                   // ErrorCode -1.
-                  var doc = new XmlRootAttribute("DespatchAdvice") {Namespace = "urn:oasis:names:specification:ubl:schema:xsd:DespatchAdvice-2",IsNullable = false };
-                  XmlSerializer serializer = new XmlSerializer(typeof(UyumIrsaliye.DespatchAdviceType),doc);
+                  var root = new XmlRootAttribute("DespatchAdvice") {Namespace = "urn:oasis:names:specification:ubl:schema:xsd:DespatchAdvice-2",IsNullable = false };
+                  XmlSerializer serializer = new XmlSerializer(typeof(UyumIrsaliye.DespatchAdviceType),root);
                   var despatchType = (UyumIrsaliye.DespatchAdviceType)serializer.Deserialize(GetStream(irsaliyeXml.Xml));
                     var documents = new UyumIrsaliye.DespatchInfo[] { new UyumIrsaliye.DespatchInfo() { DespatchAdvice = despatchType } };
                     var sendResult = _client.SendDespatch( documents);

@@ -122,21 +122,21 @@ namespace EFatura
                 {
                     // The root name and namespace must match the CreditNote root of the XML, or
                     // Deserialize throws and the catch reports the message.
-                    var doc = new XmlRootAttribute("CreditNote") {Namespace = "urn:oasis:names:specification:ubl:schema:xsd:CreditNote-2", IsNullable = false};
-                    XmlSerializer serializer = new XmlSerializer(typeof(UyumMustahsil.CreditNoteType), doc);
+                    var root = new XmlRootAttribute("CreditNote") {Namespace = "urn:oasis:names:specification:ubl:schema:xsd:CreditNote-2", IsNullable = false};
+                    XmlSerializer serializer = new XmlSerializer(typeof(UyumMustahsil.CreditNoteType), root);
                 var mustahsilType = (UyumMustahsil.CreditNoteType)serializer.Deserialize(GetStream(mustahsilXml.Xml));
                
                     var documents = new UyumMustahsil.ProducerReceiptInfo[] { new UyumMustahsil.ProducerReceiptInfo() { Receipt = mustahsilType } };
                     var userInfo = new UyumMustahsil.UserInformation(); userInfo.Username = Sabitler.EConsts.KullaniciAdi; userInfo.Password = Sabitler.EConsts.Sifre;
-                    var mustahsilZarfNo = _client.SendProducerReceipt( userInfo, documents);
+                    var sendResult = _client.SendProducerReceipt( userInfo, documents);
                     // EFatura is not set on success, so it stays false. Failures are reported
                     // through BelgeNo rather than Hata, so ErrorCode stays 0 in every case.
-                    if (mustahsilZarfNo.IsSucceded)
+                    if (sendResult.IsSucceded)
                     {
                         // The receipt number and document ID are taken from the first returned
                         // item.
-                        result.BelgeNo = mustahsilZarfNo.Value[0].ReceiptNumber;
-                        result.Uid = mustahsilZarfNo.Value[0].DocumentId;
+                        result.BelgeNo = sendResult.Value[0].ReceiptNumber;
+                        result.Uid = sendResult.Value[0].DocumentId;
                         var fatistek = "UPDATE FIS SET E_FATURA_GIDIS_ZAMANI=GETDATE(),E_FATURA_GIDIS_KODU='" + dbLayer.SqlMetni(result.Uid) + "',BELGENO='" + dbLayer.SqlMetni(result.BelgeNo) + "' WHERE ID=" + fis;
                         var finans = "UPDATE FINANS SET BELGENO='" + dbLayer.SqlMetni(result.BelgeNo) + "' WHERE FIS=" + fis;
                         Utility.DataLayer.GetInstance.SaveRow(ref fatistek);
@@ -146,7 +146,7 @@ namespace EFatura
                     {
                         result.EFatura = false;
                         // The service message goes into BelgeNo instead of a receipt number.
-                        result.BelgeNo = mustahsilZarfNo.Message.ToString();
+                        result.BelgeNo = sendResult.Message.ToString();
                     }
                 }
                 else

@@ -19,16 +19,16 @@ namespace EFatura
             ErrorCode = -1;
             Uid = ex.Message.ToString();
         }
-        public void Hata(string ex)
+        public void Hata(string mesaj)
         {
             ErrorCode = -1;
-            Uid = ex;
+            Uid = mesaj;
         }
 
-        public void Hata(int kod, string  ex)
+        public void Hata(int kod, string  mesaj)
         {
             ErrorCode = kod;
-            Uid = ex;
+            Uid = mesaj;
         }
     }
 
