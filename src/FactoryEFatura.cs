@@ -33,11 +33,11 @@ namespace EFatura
             }
             if (Firma == Enumlar.Firmalar.Digitmerkezi)
             {
-                return tip = String.Empty;
+                return String.Empty;
             }
             if (Firma == Enumlar.Firmalar.Nes)
             {
-                return tip = String.Empty;
+                return String.Empty;
             }
             return "_ID";
         }
@@ -53,9 +53,8 @@ namespace EFatura
                 }
                 return null;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var m = ex.Message.ToString();
                 return null;
             }
         }

@@ -42,9 +42,8 @@ namespace EFatura
                 }
                 return null;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var m = ex.Message.ToString();
                 return null;
             }
         }

@@ -58,8 +58,7 @@ namespace EFatura
                     return false;
                 }
                 using var ping = new System.Net.NetworkInformation.Ping();
-                var googleip = PingAdresi;
-                var result = ping.Send(googleip);
+                var result = ping.Send(PingAdresi);
                 return result.Status == System.Net.NetworkInformation.IPStatus.Success;
             }
             catch

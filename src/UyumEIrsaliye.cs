@@ -141,7 +141,7 @@ namespace EFatura
             if (Sabitler.IsConnededNet())
             {
                 // GetInstance sets the behaviour and credentials before the first call opens _client.
-                var irsaliye = GetInstance;
+                _ = GetInstance;
                 if (_client.IsEDespatchUser(vergiNumarasi,"").Value)
                 {
                     result.Sonuc = ResultEIrsaliyeMukellefimi.Status.EVET;

@@ -159,7 +159,7 @@ namespace EFatura
             catch (Exception exception)
             {
                 result.EFatura = false;
-                result.BelgeNo = exception.Message.ToString();
+                result.BelgeNo = exception.Message;
             }
             return result;
         }

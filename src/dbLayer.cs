@@ -76,9 +76,8 @@ namespace EFatura
                      }
                  }
              }
-             catch (Exception exception)
+             catch (Exception)
              {
-                 var f = exception.Message.ToString();
                  return i;
              }
          }

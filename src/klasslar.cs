@@ -17,7 +17,7 @@ namespace EFatura
         public void Hata(Exception ex)
         {
             ErrorCode = -1;
-            Uid = ex.Message.ToString();
+            Uid = ex.Message;
         }
         public void Hata(string mesaj)
         {
