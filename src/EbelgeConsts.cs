@@ -82,7 +82,7 @@ namespace EFatura
         }
        }
 
-       #region Construstors
+       #region Instance
        private static EbelgeConsts _instance = null;
        public static EbelgeConsts GetInstance
         {

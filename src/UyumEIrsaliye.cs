@@ -15,7 +15,7 @@ namespace EFatura
 {
     public class UyumEIrsaliye:IIrsaliye
     {
-        #region Veriable
+        #region Variables
         private static UyumEIrsaliye _instance;
         private static object Lockirsaliye = new object();
         /// <summary>

@@ -15,7 +15,7 @@ namespace EFatura
 {
     public class UyumEMustahsil:IMustahsil
     {
-        #region Veriable
+        #region Variables
         private static UyumEMustahsil _instance;
         private static object LockMustahsil = new object();
         private static UyumMustahsil.BasicProducerReceiptIntegrationClient _client = new UyumMustahsil.BasicProducerReceiptIntegrationClient();
